@@ -46,7 +46,7 @@ namespace PKIWeb
 
                 parserData = objSvc.DeviceClientCerts();
 
-                XMLParser objPar = new XMLParser();
+                XML objPar = new XML();
 
                 // The service reports failure inside the reply text, so the check is a substring
                 // match rather than an exception.

@@ -50,6 +50,21 @@ namespace PKIWeb
             get;
             set;
         }
+        public static string AuthServiceWebsite
+        {
+            get;
+            set;
+        }
+        public static string AuthService
+        {
+            get;
+            set;
+        }
+        public static string AuthService_Production
+        {
+            get;
+            set;
+        }
         static SiteGlobal()
         {
             SiteUserName = System.Environment.UserDomainName + @"\" + System.Environment.UserName;
@@ -67,6 +82,14 @@ namespace PKIWeb
             WebSvcURI_CaSigning = @"http://localhost/WebSvcPKI/CaSigning.svc";
 
             WebSvcURI_CaSigning_P = @"http://certhost.example/WebSvcPKI/SecSvc.svc";
+
+            // The form POST sign-in: ProcessAuth posts to AuthService or AuthService_Production
+            // while AuthServiceWebsite is set.
+            AuthServiceWebsite = @"http://localhost/WebSvcPKI/";
+
+            AuthService = @"http://localhost/WebSvcPKI/Authentication.aspx";
+
+            AuthService_Production = @"http://certhost.example/WebSvcPKI/Authentication.aspx";
         }
     }
 }

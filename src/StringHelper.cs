@@ -171,8 +171,8 @@ namespace PKIWeb
         }
 
         /// <summary>
-        /// The loop returns after the first byte, so only arrayHex[0] is written; an empty array
-        /// still gives true.
+        /// Appends each byte's two-digit hex to the slot of arrayHex at the same index; an empty
+        /// array gives true.
         /// </summary>
         public bool ArrayByteToArrayHex(byte[] arrayByte, ref string[] arrayHex)
         {
@@ -187,7 +187,6 @@ namespace PKIWeb
                     int intValue = int.Parse(arrayByte[i].ToString());
 
                     arrayHex[i] = arrayHex[i] + intValue.ToString("X2");
-                    return true;
                 }
 
 
