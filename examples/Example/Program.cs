@@ -35,12 +35,12 @@ namespace Example
             {
                 String sessionKey = "", supervisor = "", op = "", response = "";
                 bool ok = AuthAPI.Login(isTest, userToken, "SUP-1234", "OP-5678", "USERTOKEN-0001", ref sessionKey, ref supervisor, ref op, ref response);
-                Console.WriteLine("Login (" + (isTest ? "test" : "production") + "): " + ok + ", session key " + sessionKey + ", " + supervisor + ", " + op + response);
+                Console.WriteLine("Login (" + (isTest ? "test" : "production") + "): " + ok + ", session key " + sessionKey + ", " + supervisor + ", " + op + " " + response);
             }
             {
                 String sessionKey = "", supervisor = "", op = "", response = "";
                 bool ok = AuthAPI.PostLogin(true, userToken, "SUP-1234", "OP-5678", "USERTOKEN-0001", ref sessionKey, ref supervisor, ref op, ref response);
-                Console.WriteLine("PostLogin: " + ok + ", session key " + sessionKey + ", " + supervisor + ", " + op + response);
+                Console.WriteLine("PostLogin: " + ok + ", session key " + sessionKey + ", " + supervisor + ", " + op + " " + response);
             }
 
             WebParamAuth authParam = new WebParamAuth();
