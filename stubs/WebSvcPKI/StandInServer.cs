@@ -160,7 +160,7 @@ namespace WebSvcPKI
             }
             XElement reply = new XElement("AuthWebService",
                 new XElement("UserToken", clearToken),
-                new XElement("ServerSessionKey", BitConverter.ToString(sessionKey).Replace("-", "")),
+                new XElement("ServerSessionKey", IDTechSDK.Common.getHexStringFromBytes(sessionKey)),
                 new XElement("Supervisor", user[3]),
                 new XElement("Operator", user[4]));
             return CryptorEngine.Encrypt(reply.ToString(SaveOptions.DisableFormatting), false);

@@ -25,7 +25,7 @@ namespace PKIWeb.Tests
         public void EncryptHexIsTheSameCipherAsHexDigits()
         {
             String hex = CryptorEngine.EncryptHEX("device 1234", false);
-            byte[] bytes = Enumerable.Range(0, hex.Length / 2).Select(i => Convert.ToByte(hex.Substring(i * 2, 2), 16)).ToArray();
+            byte[] bytes = new StringHelper().GetBytes(hex);
             Assert.Equal(CryptorEngine.Encrypt("device 1234", false), Convert.ToBase64String(bytes));
             Assert.Equal("device 1234", CryptorEngine.Decrypt(Convert.ToBase64String(bytes), false));
         }
