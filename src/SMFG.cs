@@ -13,8 +13,8 @@ namespace PKIWeb
         }
 
         /// <summary>
-        /// Returns SUCCESS unless the reply contains "ERROR " (FAIL, reply copied to response) or
-        /// something throws (ERR_EXCEPTION, message copied to response); response is left untouched
+        /// Returns SUCCESS unless the reply contains "ERROR " or fails to parse (FAIL, reply copied to
+        /// response) or something throws (ERR_EXCEPTION, message copied to response); response is left untouched
         /// on success.
         /// </summary>
         public static IDTechSDK.RETURN_CODE DeviceClientCerts(string serialnum, ref string[] certlist, ref string[] certvalue, ref string response)
@@ -60,9 +60,13 @@ namespace PKIWeb
                     Array.Resize(ref certvalue, 2);
                     Array.Resize(ref certvalue, 2);
 
-                   // The parser's result is not checked, so a reply that fails to parse still
-                   // returns SUCCESS.
+                   // A reply that fails to parse is a failure too.
                    bool  eret = objPar.ParseXMLString(parserData, "<sstatus>", ref certlist, ref certvalue);
+                   if (!eret)
+                   {
+                       response = parserData;
+                       retc = IDTechSDK.RETURN_CODE.FAIL;
+                   }
 
                 }
 

@@ -83,8 +83,8 @@ namespace PKIWeb
 
             WebSvcURI_CaSigning_P = @"http://certhost.example/WebSvcPKI/SecSvc.svc";
 
-            // The form POST sign-in: ProcessAuth posts to AuthService or AuthService_Production
-            // while AuthServiceWebsite is set.
+            // The form POST sign-in: ProcessAuth posts to AuthServiceWebsite when it is set, else to
+            // AuthService or AuthService_Production.
             AuthServiceWebsite = @"http://localhost/WebSvcPKI/";
 
             AuthService = @"http://localhost/WebSvcPKI/Authentication.aspx";

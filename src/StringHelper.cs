@@ -362,12 +362,12 @@ namespace PKIWeb
         }
 
         /// <summary>
-        /// Uses local time despite the name. Each field is unpadded hex, so the result has no fixed
+        /// Uses UTC time, as the name says. Each field is unpadded hex, so the result has no fixed
         /// length; in 2024 the year gives "18" followed by "14" for the century.
         /// </summary>
         public static string getUTCDateString()
         {
-            DateTime dt = DateTime.Now;;
+            DateTime dt = DateTime.UtcNow;;
             string temp1;
             string temp;
             short iTemp;

@@ -17,15 +17,21 @@ namespace PKIWeb
         }
 
         /// <summary>
-        /// Drops every xmlns attribute by text matching so elements can be found by local name; a
-        /// parse failure is rethrown as XmlException with the text "Response: " appended to the
-        /// message.
+        /// Gives a copy without xmlns attributes and with every element and attribute named by its
+        /// local name, so elements can be found by local name; a parse failure is rethrown as
+        /// XmlException with the text "Response: " appended to the message.
         /// </summary>
         public static XDocument RemoveNamespaces(XDocument oldXml)
         {
             try
             {
-                return XDocument.Parse(Regex.Replace(oldXml.ToString(), @"(xmlns:?[^=]*=[""][^""]*[""])", "", RegexOptions.IgnoreCase));
+                XDocument newXml = XDocument.Parse(oldXml.ToString());
+                foreach (XElement element in newXml.Descendants())
+                {
+                    element.ReplaceAttributes(element.Attributes().Where(a => !a.IsNamespaceDeclaration).Select(a => new XAttribute(a.Name.LocalName, a.Value)).ToList());
+                    element.Name = element.Name.LocalName;
+                }
+                return newXml;
             }
             catch (XmlException ex)
             {

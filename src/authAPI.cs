@@ -13,73 +13,81 @@ namespace PKIWeb
 
         static WebServiceAuth AuthAPISvc = new WebServiceAuth(SiteGlobal.WebSvcURI_Auth);
         static WebServiceAuth AuthAPISvcProduction = new WebServiceAuth(SiteGlobal.WebSvcURI_Auth_P);
+        static readonly object AuthAPISvcLock = new object();
         public static void ChangeUrl(string webserviceEndpoint)
         {
-            AuthAPISvc = new WebServiceAuth(webserviceEndpoint);
+            lock (AuthAPISvcLock)
+            {
+                AuthAPISvc = new WebServiceAuth(webserviceEndpoint);
+            }
         }
 
         public static String AuthenticateUser(WebParamAuth authParam, bool isTest, ref String errString)
         {
-            //Authenticate with test server or Production server based on the boolean
-            if (isTest)
+            // The callers are shared by every request, so one call at a time fills and reads them.
+            lock (AuthAPISvcLock)
             {
-                //Test Server
-                AuthAPISvc.PreInvoke();
-                AuthAPISvc.IsTest = isTest;
-                AuthAPISvc.AddParameter("UserToken", authParam.UserToken);
-                AuthAPISvc.AddParameter("ProductName", "6.1");
-                AuthAPISvc.AddParameter("ProductReleaseVersion", "6.1");
-                AuthAPISvc.AddParameter("ApplicationType", "Website");
-                AuthAPISvc.AddParameter("ApplicationReleaseVersion", "6.1");
-                AuthAPISvc.AddParameter("BuildArchitecture", "6.1");
-                AuthAPISvc.AddParameter("OS", "6.1");
-                AuthAPISvc.AddParameter("MFIVersion", "6.1");
-                AuthAPISvc.AddParameter("SupervisorSecurity", authParam.SupervisorSecurity);
-                AuthAPISvc.AddParameter("OperatorSecurity", authParam.OperatorSecurity);
-                try
+                //Authenticate with test server or Production server based on the boolean
+                if (isTest)
                 {
-                    AuthAPISvc.Invoke("AuthenticateUser", false);
+                    //Test Server
+                    AuthAPISvc.PreInvoke();
+                    AuthAPISvc.IsTest = isTest;
+                    AuthAPISvc.AddParameter("UserToken", authParam.UserToken);
+                    AuthAPISvc.AddParameter("ProductName", "6.1");
+                    AuthAPISvc.AddParameter("ProductReleaseVersion", "6.1");
+                    AuthAPISvc.AddParameter("ApplicationType", "Website");
+                    AuthAPISvc.AddParameter("ApplicationReleaseVersion", "6.1");
+                    AuthAPISvc.AddParameter("BuildArchitecture", "6.1");
+                    AuthAPISvc.AddParameter("OS", "6.1");
+                    AuthAPISvc.AddParameter("MFIVersion", "6.1");
+                    AuthAPISvc.AddParameter("SupervisorSecurity", authParam.SupervisorSecurity);
+                    AuthAPISvc.AddParameter("OperatorSecurity", authParam.OperatorSecurity);
+                    try
+                    {
+                        AuthAPISvc.Invoke("AuthenticateUser", false);
+                    }
+                    catch (System.Exception ex)
+                    {
+                        errString = ex.Message.ToString();
+                    }
+                    finally
+                    {
+                        AuthAPISvc.PosInvoke();
+                    }
+                    errString = errString + AuthAPISvc.ErrorString;
+                    return AuthAPISvc.ResultString;
                 }
-                catch (System.Exception ex)
+                else
                 {
-                    errString = ex.Message.ToString();
+                    //Production Server
+                    AuthAPISvcProduction.PreInvoke();
+                    AuthAPISvcProduction.IsTest = isTest;
+                    AuthAPISvcProduction.AddParameter("UserToken", authParam.UserToken);
+                    AuthAPISvcProduction.AddParameter("ProductName", authParam.ProductName);
+                    AuthAPISvcProduction.AddParameter("ProductReleaseVersion", "6.1");
+                    AuthAPISvcProduction.AddParameter("ApplicationType", "Website");
+                    AuthAPISvcProduction.AddParameter("ApplicationReleaseVersion", "6.1");
+                    AuthAPISvcProduction.AddParameter("BuildArchitecture", "6.1");
+                    AuthAPISvcProduction.AddParameter("OS", "6.1");
+                    AuthAPISvcProduction.AddParameter("MFIVersion", "6.1");
+                    AuthAPISvcProduction.AddParameter("SupervisorSecurity", authParam.SupervisorSecurity);
+                    AuthAPISvcProduction.AddParameter("OperatorSecurity", authParam.OperatorSecurity);
+                    try
+                    {
+                        AuthAPISvcProduction.Invoke("AuthenticateUser", true);
+                    }
+                    catch (System.Exception ex)
+                    {
+                        errString = ex.Message.ToString();
+                    }
+                    finally
+                    {
+                        AuthAPISvcProduction.PosInvoke();
+                    }
+                    errString = errString + AuthAPISvcProduction.ErrorString;
+                    return AuthAPISvcProduction.ResultString;
                 }
-                finally
-                {
-                    AuthAPISvc.PosInvoke();
-                }
-                errString = errString + AuthAPISvc.ErrorString;
-                return AuthAPISvc.ResultString;
-            }
-            else
-            {
-                //Production Server
-                AuthAPISvcProduction.PreInvoke();
-                AuthAPISvcProduction.IsTest = isTest;
-                AuthAPISvcProduction.AddParameter("UserToken", authParam.UserToken);
-                AuthAPISvcProduction.AddParameter("ProductName", authParam.OperatorSecurity);
-                AuthAPISvcProduction.AddParameter("ProductReleaseVersion", "6.1");
-                AuthAPISvcProduction.AddParameter("ApplicationType", "Website");
-                AuthAPISvcProduction.AddParameter("ApplicationReleaseVersion", "6.1");
-                AuthAPISvcProduction.AddParameter("BuildArchitecture", "6.1");
-                AuthAPISvcProduction.AddParameter("OS", "6.1");
-                AuthAPISvcProduction.AddParameter("MFIVersion", "6.1");
-                AuthAPISvcProduction.AddParameter("SupervisorSecurity", authParam.SupervisorSecurity);
-                AuthAPISvcProduction.AddParameter("OperatorSecurity", authParam.OperatorSecurity);
-                try
-                {
-                    AuthAPISvcProduction.Invoke("AuthenticateUser", true);
-                }
-                catch (System.Exception ex)
-                {
-                    errString = ex.Message.ToString();
-                }
-                finally
-                {
-                    AuthAPISvcProduction.PosInvoke();
-                }
-                errString = errString + AuthAPISvcProduction.ErrorString;
-                return AuthAPISvcProduction.ResultString;
             }
         }
 
@@ -312,7 +320,7 @@ namespace PKIWeb
             string outputLog = "";
             string uriTest = SiteGlobal.AuthServiceWebsite;
 
-            if (SiteGlobal.AuthServiceWebsite == "" || SiteGlobal.AuthServiceWebsite == null)
+            if (SiteGlobal.AuthServiceWebsite != "" && SiteGlobal.AuthServiceWebsite != null)
             {
                 uriTest = SiteGlobal.AuthServiceWebsite;
             }
@@ -338,9 +346,11 @@ namespace PKIWeb
                 byte[] byteArray = Encoding.UTF8.GetBytes(postData);
                 request.ContentLength = byteArray.Length;
                 //Get Request Filter 
-                StreamWriter requestWriter = new StreamWriter(request.GetRequestStream());
-                requestWriter.Write(postData);
-                requestWriter.Flush();
+                using (StreamWriter requestWriter = new StreamWriter(request.GetRequestStream()))
+                {
+                    requestWriter.Write(postData);
+                    requestWriter.Flush();
+                }
 
                 //Get Response Filter
                 HttpWebResponse response = (HttpWebResponse)request.GetResponse();

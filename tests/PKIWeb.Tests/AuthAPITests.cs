@@ -61,6 +61,18 @@ namespace PKIWeb.Tests
 
             Assert.False(AuthAPI.PostLogin(isTest, userToken, "SUP-WRONG", "OP-5678", ClearToken, ref sessionKey, ref supervisor, ref op, ref response));
             Assert.Equal("Supervisor key in UserToken doesn't match", response);
+
+            // Without the website setting the form goes to AuthService or AuthService_Production.
+            String website = SiteGlobal.AuthServiceWebsite;
+            try
+            {
+                SiteGlobal.AuthServiceWebsite = "";
+                Assert.True(AuthAPI.PostLogin(isTest, userToken, "SUP-1234", "OP-5678", ClearToken, ref sessionKey, ref supervisor, ref op, ref response));
+            }
+            finally
+            {
+                SiteGlobal.AuthServiceWebsite = website;
+            }
         }
 
         [Theory]
@@ -77,6 +89,40 @@ namespace PKIWeb.Tests
             Assert.Equal("", errString);
             Assert.Matches("^<AuthWebService><UserToken>USERTOKEN-0001</UserToken><ServerSessionKey>[0-9A-F]{32}</ServerSessionKey>"
                 + "<Supervisor>Ann Supervisor</Supervisor><Operator>Ben Operator</Operator></AuthWebService>$", CryptorEngine.Decrypt(result, false));
+        }
+
+        [Fact]
+        public void AuthenticateUserKeepsTheRepliesOfTwoUsersAtOnceApart()
+        {
+            String[][] users = { new[] { ClearToken, "SUP-1234", "OP-5678" }, new[] { "USERTOKEN-0002", "SUP-4321", "OP-8765" } };
+            String[] replies = new String[100];
+            System.Threading.Thread[] threads = new System.Threading.Thread[2];
+            for (int t = 0; t < threads.Length; t++)
+            {
+                int first = t;
+                threads[t] = new System.Threading.Thread(() =>
+                {
+                    for (int i = first; i < replies.Length; i = i + 2)
+                    {
+                        WebParamAuth authParam = new WebParamAuth();
+                        authParam.UserToken = CryptorEngine.Encrypt(users[first][0], false);
+                        authParam.SupervisorSecurity = users[first][1];
+                        authParam.OperatorSecurity = users[first][2];
+                        String errString = "";
+                        String result = AuthAPI.AuthenticateUser(authParam, true, ref errString);
+                        replies[i] = result == "" ? errString : CryptorEngine.Decrypt(result, false);
+                    }
+                });
+                threads[t].Start();
+            }
+            foreach (System.Threading.Thread thread in threads)
+            {
+                thread.Join();
+            }
+            for (int i = 0; i < replies.Length; i++)
+            {
+                Assert.Contains("<UserToken>" + users[i % 2][0] + "</UserToken>", replies[i]);
+            }
         }
 
         [Fact]

@@ -32,6 +32,7 @@ namespace PKIWeb.Tests
                 address = prefix + "WebSvcPKI/";
                 SiteGlobal.WebSvcURI_Auth = address + "Authentication.svc";
                 SiteGlobal.WebSvcURI_Auth_P = address + "Authentication.svc";
+                SiteGlobal.AuthServiceWebsite = address + "Authentication.aspx";
                 SiteGlobal.AuthService = address + "Authentication.aspx";
                 SiteGlobal.AuthService_Production = address + "Authentication.aspx";
                 SiteGlobal.WebSvcURI_CaSigning = address + "CaSigning.svc";

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Xml;
 using System.Xml.Linq;
 using Xunit;
 
@@ -17,11 +16,13 @@ namespace PKIWeb.Tests
         }
 
         [Fact]
-        public void AParseFailureIsRethrownWithTheResponseNote()
+        public void PrefixedElementsOfASoapEnvelopeAreFoundByName()
         {
-            XDocument prefixed = XDocument.Parse("<s:a xmlns:s=\"http://s.example/\" />");
-            XmlException ex = Assert.Throws<XmlException>(() => Utils.RemoveNamespaces(prefixed));
-            Assert.EndsWith("Response: ", ex.Message);
+            String xml = "<soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body>"
+                + "<r:Reply xmlns:r=\"http://authservice.example/\" r:id=\"1\"><Result>ok</Result></r:Reply></soap:Body></soap:Envelope>";
+            XElement reply = Utils.RemoveNamespaces(xml).Descendants("Reply").Single();
+            Assert.Equal("ok", reply.Value);
+            Assert.Equal("1", reply.Attribute("id").Value);
         }
 
         [Fact]
