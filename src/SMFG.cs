@@ -14,8 +14,8 @@ namespace PKIWeb
 
         /// <summary>
         /// Returns SUCCESS unless the reply contains "ERROR " or fails to parse (FAIL, reply copied to
-        /// response) or something throws (ERR_EXCEPTION, message copied to response); response is left untouched
-        /// on success.
+        /// response) or something throws (ERR_EXCEPTION, message copied to response); response is
+        /// left untouched on success.
         /// </summary>
         public static IDTechSDK.RETURN_CODE DeviceClientCerts(string serialnum, ref string[] certlist, ref string[] certvalue, ref string response)
         {
