@@ -49,7 +49,7 @@ namespace PKIWeb
                     }
                     catch (System.Exception ex)
                     {
-                        errString = ex.Message.ToString();
+                        errString = ex.Message;
                     }
                     finally
                     {
@@ -79,7 +79,7 @@ namespace PKIWeb
                     }
                     catch (System.Exception ex)
                     {
-                        errString = ex.Message.ToString();
+                        errString = ex.Message;
                     }
                     finally
                     {
@@ -97,21 +97,9 @@ namespace PKIWeb
             try
             {
                 string outputLog = "";
-                string sLocal = System.Environment.UserDomainName + "\\" + System.Environment.UserName;
-                WebParamAuth authParam = new WebParamAuth();
-                authParam.UserToken = _userToken;
-                authParam.ProductName = "MobileReader";
-                authParam.SupervisorSecurity = _supervisorSecurity;
-                authParam.OperatorSecurity = _operatorSecurity;
-
-                //Clear Output Log
-                String strOutputLog = string.Empty;
 
                 //Clear Response
                 String sResponse = string.Empty;
-
-                //Clear postResponse
-                String postResponse = "";
 
 
                 if (isTest)
@@ -147,9 +135,8 @@ namespace PKIWeb
 
                 if (sResponse.Contains("Error:"))
                 {
-                    XML xmlDoc = new PKIWeb.XML();
-                    bool bSuccess = ExtraErrorXML(sResponse, ref response);
-                    return (bool) false;
+                    ExtractErrorXML(sResponse, ref response);
+                    return false;
                 }
                 //Remark, no need to decode response as it is encrypted by CryptorEngine.Encrypt(retAuth_Rev, false);
                 outputLog = CryptorEngine.Decrypt(sResponse, false);
@@ -157,9 +144,8 @@ namespace PKIWeb
                 //Check Error
                 if (outputLog.Contains("Error:"))
                 {
-                    XML xmlDoc = new PKIWeb.XML();
-                    bool bSuccess = ExtraErrorXML(outputLog, ref response);
-                    return (bool) false;
+                    ExtractErrorXML(outputLog, ref response);
+                    return false;
                 }
 
                 //Read Respone XML
@@ -176,11 +162,10 @@ namespace PKIWeb
                     {
                         if (strOutputArray[i].Contains("UserToken"))
                         {
-                            if (strOutputArray_Value[i].ToString() != _userTokenClear)
+                            if (strOutputArray_Value[i] != _userTokenClear)
                             {
-                                bSuccess1 = false;
                                 response = "Error:Internal server key and local key does not match";
-                                return (bool)false;
+                                return false;
                             }
                             break;
                         }
@@ -193,7 +178,7 @@ namespace PKIWeb
                             // Extra Operator
                             if (strOutputArray[i].Contains("Operator"))
                             {
-                                _operator = strOutputArray_Value[i].ToString();
+                                _operator = strOutputArray_Value[i];
                                 break;
                             }
                         }
@@ -202,7 +187,7 @@ namespace PKIWeb
                             // Extra ServerSessionKey
                             if (strOutputArray[i].Contains("ServerSessionKey"))
                             {
-                                _serverSessionKey = strOutputArray_Value[i].ToString();
+                                _serverSessionKey = strOutputArray_Value[i];
                                 break;
                             }
                         }
@@ -211,20 +196,20 @@ namespace PKIWeb
                             // Extra Supervisor
                             if (strOutputArray[i].Contains("Supervisor"))
                             {
-                                _supervisor = strOutputArray_Value[i].ToString();
+                                _supervisor = strOutputArray_Value[i];
                                 break;
                             }
                         }
-                        return (bool)true;
+                        return true;
                     }
                 }
             }
             catch (System.Exception ex)
             {
-                response = "Error:" + ex.Message.ToString();
-                return (bool)false;
+                response = "Error:" + ex.Message;
+                return false;
             }
-            return (bool)false;
+            return false;
         }
 
         public static bool PostLogin(bool isTest, String _userToken, String _supervisorSecurity, String _operatorSecurity, String _userTokenClear,
@@ -248,18 +233,16 @@ namespace PKIWeb
 
             if (postResponse.Contains("Error:"))
             {
-                XML xmlDoc = new PKIWeb.XML();
-                bSuccess = ExtraErrorXML(postResponse, ref strOutputLog);
-                return (bool) false;
+                ExtractErrorXML(postResponse, ref strOutputLog);
+                return false;
             }
             //Remark, no need to decode response as it is encrypted by CryptorEngine.Encrypt(retAuth_Rev, false);
             outputLog = CryptorEngine.Decrypt(postResponse, false);
             //Check Error
             if (outputLog.Contains("Error:"))
             {
-                XML xmlDoc = new PKIWeb.XML();
-                bSuccess = ExtraErrorXML(outputLog, ref strOutputLog);
-                return (bool) false;
+                ExtractErrorXML(outputLog, ref strOutputLog);
+                return false;
             }
             XML xmlDoc1 = new PKIWeb.XML();
             bSuccess = xmlDoc1.ParseXMLString(outputLog, "AuthWebService", ref strOutputArray, ref strOutputArray_Value);
@@ -271,11 +254,10 @@ namespace PKIWeb
                 {
                     if (strOutputArray[i].Contains("UserToken"))
                     {
-                        if (strOutputArray_Value[i].ToString() != _userTokenClear)
+                        if (strOutputArray_Value[i] != _userTokenClear)
                         {
-                            bSuccess = (bool)false;
                             strOutputLog = "Error:Internal server key and local key does not match";
-                            return (bool)false;
+                            return false;
                         }
                         break;
                     }
@@ -287,7 +269,7 @@ namespace PKIWeb
                         // Extra Operator
                         if (strOutputArray[i].Contains("Operator"))
                         {
-                            _operator = strOutputArray_Value[i].ToString();
+                            _operator = strOutputArray_Value[i];
                             break;
                         }
                     }
@@ -296,7 +278,7 @@ namespace PKIWeb
                         // Extra ServerSessionKey
                         if (strOutputArray[i].Contains("ServerSessionKey"))
                         {
-                            _serverSessionKey = strOutputArray_Value[i].ToString();
+                            _serverSessionKey = strOutputArray_Value[i];
                             break;
                         }
                     }
@@ -305,11 +287,11 @@ namespace PKIWeb
                         // Extra Supervisor
                         if (strOutputArray[i].Contains("Supervisor"))
                         {
-                            _supervisor = strOutputArray_Value[i].ToString();
+                            _supervisor = strOutputArray_Value[i];
                             break;
                         }
                     }
-                    return (bool)true;
+                    return true;
                 }
             }
             return bSuccess;
@@ -318,28 +300,28 @@ namespace PKIWeb
         private static bool ProcessAuth(bool IsTest, String postData, ref String responseText)
         {
             string outputLog = "";
-            string uriTest = SiteGlobal.AuthServiceWebsite;
+            string uri = SiteGlobal.AuthServiceWebsite;
 
             if (SiteGlobal.AuthServiceWebsite != "" && SiteGlobal.AuthServiceWebsite != null)
             {
-                uriTest = SiteGlobal.AuthServiceWebsite;
+                uri = SiteGlobal.AuthServiceWebsite;
             }
             else
             {
                 if (IsTest)
                 {
-                    uriTest = SiteGlobal.AuthService;
+                    uri = SiteGlobal.AuthService;
                 }
                 else
                 {
-                    uriTest = SiteGlobal.AuthService_Production;
+                    uri = SiteGlobal.AuthService_Production;
                 }
             }
 
             try
             {
 
-                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(uriTest);
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(uri);
                 request.ContentType = "application/x-www-form-urlencoded";
                 request.Method = "POST";
                 //Encoding Post Data
@@ -360,12 +342,12 @@ namespace PKIWeb
                 {
                     outputLog = reader.ReadToEnd();
                     responseText = outputLog.Replace("<string xmlns=\"http://authservice.example/\">", "");
-                    return (bool)true;
+                    return true;
                 }
             }
             catch (System.Net.WebException ex)
             {
-                responseText = uriTest + " : " + ex.Message.ToString();
+                responseText = uri + " : " + ex.Message;
 
                 if (ex.Status == System.Net.WebExceptionStatus.ProtocolError)
                 {
@@ -377,16 +359,15 @@ namespace PKIWeb
                     }
                 }
             }
-            return (bool)false;
+            return false;
         }
 
 
-        private static bool ExtraErrorXML(String strXML, ref String _response)
+        private static bool ExtractErrorXML(String strXML, ref String _response)
         {
             //Declare variable
             String[] strOutputAPIArray = new String[10];
             String[] strOutputAPIArray_Value = new String[10];
-            string aString = "";
 
             //Read Respone XML
             XML xmlDoc1 = new PKIWeb.XML();
@@ -398,8 +379,7 @@ namespace PKIWeb
                 {
                     if (strOutputAPIArray[i].Contains("Description"))
                     {
-                        aString = strOutputAPIArray_Value[i].ToString();
-                        _response = aString + " key in UserToken doesn't match";
+                        _response = strOutputAPIArray_Value[i] + " key in UserToken doesn't match";
                         break;
                     }
 
