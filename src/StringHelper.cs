@@ -26,7 +26,6 @@ namespace PKIWeb
             string[] arrstrings = hexstring.Split(',');
             string str = "";
             StringBuilder stb = new StringBuilder();
-            int i = 0;
             foreach (string s in arrstrings)
             {
                 if (!string.IsNullOrEmpty(s.Trim()))
@@ -35,13 +34,11 @@ namespace PKIWeb
                     stb.Append(k.ToString("X2") + ", ");
                 }
 
-                i = i + 1;
-
             }
             str = stb.ToString();
             // Input with no numbers at all leaves the builder empty, and this Substring then
             // throws ArgumentOutOfRangeException.
-            str = str.Substring(0, str.ToString().Length - 2);   //strip out last comma and space
+            str = str.Substring(0, str.Length - 2);   //strip out last comma and space
 
 
 
@@ -107,9 +104,8 @@ namespace PKIWeb
         public string ConvertStringToHexString(string _regString)
         {
             string hexOutput = "";
-            string str = _regString;
 
-            foreach (char _eachChar in str)
+            foreach (char _eachChar in _regString)
             {
                 int value = Convert.ToInt32(_eachChar);
                 hexOutput += value.ToString("X");
@@ -133,14 +129,9 @@ namespace PKIWeb
             try
             {
 
-                string hexStr = "";
-                int intRealValue = arrayByte.Count();
-
                 for (int i = 0; i < arrayByte.Count(); i++)
                 {
-                    int intValue = int.Parse(arrayByte[i].ToString());
-                    hexStr = intValue.ToString("X2");
-                    HexString = HexString + hexStr;
+                    HexString = HexString + arrayByte[i].ToString("X2");
                 }
 
 
@@ -184,9 +175,7 @@ namespace PKIWeb
 
                 for (int i = 0; i < intRealValue; i++)
                 {
-                    int intValue = int.Parse(arrayByte[i].ToString());
-
-                    arrayHex[i] = arrayHex[i] + intValue.ToString("X2");
+                    arrayHex[i] = arrayHex[i] + arrayByte[i].ToString("X2");
                 }
 
 
@@ -197,7 +186,7 @@ namespace PKIWeb
                 return false;
             }
 
-            return true; ;
+            return true;
         }
 
 
@@ -283,8 +272,6 @@ namespace PKIWeb
                 Array.Resize(ref arrayString, resultCalc);
                 char[] chars = hexString.ToCharArray();
 
-                int size = chars.Count();
-
                 string strChar;
                 string strChar2;
 
@@ -301,7 +288,7 @@ namespace PKIWeb
                     tempch[0] = chars[x];
                     tempch[1] = chars[x + 1];
                     string oneChar = new string(tempch);
-                    arrayString[i] = oneChar.ToString();
+                    arrayString[i] = oneChar;
                     x = x + 2;
 
                 }
@@ -367,7 +354,7 @@ namespace PKIWeb
         /// </summary>
         public static string getUTCDateString()
         {
-            DateTime dt = DateTime.UtcNow;;
+            DateTime dt = DateTime.UtcNow;
             string temp1;
             string temp;
             short iTemp;
@@ -381,8 +368,6 @@ namespace PKIWeb
             iTemp = Int16.Parse(dt.Minute.ToString());
             wMin = iTemp.ToString("X");
 
-            wYear =  dt.Year.ToString();
-            temp = "";
             iTemp = Int16.Parse(temp1.Substring(0, temp1.Length - 2));
             temp = iTemp.ToString("X");
             iTemp = Int16.Parse(temp1.Substring(2, temp1.Length - 2));
