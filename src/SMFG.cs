@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using PKIWeb.PKIService;
-using PKIWeb;
 
 namespace PKIWeb
 {
@@ -58,7 +57,6 @@ namespace PKIWeb
                 else
                 {
                     Array.Resize(ref certvalue, 2);
-                    Array.Resize(ref certvalue, 2);
 
                    // A reply that fails to parse is a failure too.
                    bool  eret = objPar.ParseXMLString(parserData, "<sstatus>", ref certlist, ref certvalue);
@@ -73,7 +71,7 @@ namespace PKIWeb
             }
             catch (Exception ex)
             {
-                response = "ERROR " + ex.Message.ToString();
+                response = "ERROR " + ex.Message;
                 retc = IDTechSDK.RETURN_CODE.ERR_EXCEPTION;
             }
 

@@ -4,7 +4,6 @@ using System.Xml;
 using System.Xml.Linq;
 using System.Web;
 using System.Web.Services;
-using System.Text.RegularExpressions;
 using System.Net;
 
 namespace PKIWeb
