@@ -4,7 +4,8 @@ using PKIWeb;
 namespace Example
 {
     /// <summary>
-    /// Runs each job of PKIWeb once against the stand-in stubs/WebSvcPKI and prints what came back.
+    /// Signs in each way once and fetches a device's client certificates from the stand-in
+    /// stubs/WebSvcPKI, printing what came back.
     /// The user and the device are the first ones of the stand-in's users.txt and certs/.
     /// </summary>
     public class Program

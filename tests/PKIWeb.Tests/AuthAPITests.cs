@@ -4,7 +4,7 @@ using Xunit;
 namespace PKIWeb.Tests
 {
     /// <summary>
-    /// The sign-in jobs against the stand-in, with the first user of stubs/WebSvcPKI/users.txt.
+    /// The sign-in calls against the stand-in, with the first user of stubs/WebSvcPKI/users.txt.
     /// </summary>
     public class AuthAPITests
     {
